@@ -136,7 +136,8 @@ public class LoadingManager : MonoBehaviour {
 	}
 	public string getData(string key)
 	{
-		return PlayerPrefs.GetString (key);
+		// A record never seeded, as for a song added after the first launch, reads as "0_0".
+		return PlayerPrefs.GetString (key, "0_0");
 	}
 	public  void LoadInfoLevel(Vector3 songVec){
 		// The map prefab is loaded by song id from Resources/Map, so one must exist for each id.

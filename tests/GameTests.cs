@@ -133,6 +133,8 @@ public class GameTests {
 		Assert.Equal ("star_1 1_10 1", Stars (1, 53, 16));
 		Assert.Equal ("star_2 2_10 1", Stars (1, 106, 0));
 		Assert.Equal ("star_1 2_10 1", Stars (1, 105, 0));
+		// Song 3, as if added after the first launch, has no record seeded yet.
+		Assert.Equal ("star_1 1_0 0", Stars (3, 53, 0));
 		GameManager.isWin = true;
 		Assert.Equal ("star_3 3_0 0", Stars (2, 0, 0));
 	}
