@@ -55,7 +55,7 @@ public class GameManager : MonoBehaviour {
 	/// Stars: a win gives 3, more than 67% of the notes tapped gives 2, more than 33% gives 1; one
 	/// star or more unlocks the next song.
 	/// </summary>
-	void caluStar(){
+	void calculateStar(){
 		if (isWin) {
 			idStar = 3;
 			UnLockLevel(); 
@@ -113,7 +113,7 @@ public class GameManager : MonoBehaviour {
 		} else {
 			buttonReplay.SetSprite("btn_replay");
 		}
-		caluStar ();
+		calculateStar ();
 	}
 
 	public void ReplayClick(){
