@@ -145,7 +145,7 @@ public class GameManager : MonoBehaviour {
 		ENDGAME.SetActive (false);
 		GAMEMENU.SetActive (true);
 		UILevel.SetActive (true);
-		// infoSong must have been set by setOBJSongCLick before this, or the call has no object to
+		// infoSong must have been set by setClickedSong before this, or the call has no object to
 		// run on.
 		infoSong.ShowInfo();
 		if (isUnlock) {
@@ -164,7 +164,7 @@ public class GameManager : MonoBehaviour {
 	{
 		Application.OpenURL (urlRate);
 	}
-	public void setOBJSongCLick(InfoSong song)
+	public void setClickedSong(InfoSong song)
 	{
 		infoSong = song;
 	}

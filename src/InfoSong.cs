@@ -37,7 +37,7 @@ public class InfoSong : MonoBehaviour {
 		PlayerController.idSong = id;
 		PlayerController.instance.nameSong = nameSong;
 		PlayerController.instance.speed = speed;
-		GameManager.instance.setOBJSongCLick (this);
+		GameManager.instance.setClickedSong (this);
 		LoadingManager.instance.LoadInfoLevel (transform.position);
 	}
 }
