@@ -10,8 +10,7 @@ public class GetData {
 	public static List<InfoLevel> listLevels = new List<InfoLevel> ();
 
 	public static void getJsonDataLevel (TextAsset ta) {
-		string jsonString = ta.text;
-		var N = JSON.Parse (jsonString);
+		var N = JSON.Parse (ta.text);
 
 		var dataArray = N ["Level"].AsArray;
 
